@@ -1,5 +1,3 @@
-using Welvevia;
-
 namespace Welvevia.Properties
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "17.12.0.0")]
