@@ -55,13 +55,13 @@ namespace WindowsFormsApp1
 
         public virtual byte[] DeCoder(byte[] b)
         {
-            byte[] byteEncrypt = new byte[b.Length];
+            byte[] byteDecrypt = new byte[b.Length];
             for (int i = 0; i < 32; ++i)
                 b[i] ^= Mask[i];
             for (int i = 0; i < 256; ++i)
                 if (((b[RandomBits[i] >> 3] >> RandomBits[i] % 8) & 1) != 0)
-                    byteEncrypt[i >> 3] |= (byte)(1 << (i % 8));
-            return byteEncrypt;
+                    byteDecrypt[i >> 3] |= (byte)(1 << (i % 8));
+            return byteDecrypt;
         }
 
         protected UInt32 Next()
@@ -116,11 +116,11 @@ namespace WindowsFormsApp1
 
         public override byte[] DeCoder(byte[] b)
         {
-            byte[] byteEncrypt = new byte[b.Length];
+            byte[] byteDecrypt = new byte[b.Length];
             for (int i = 0; i < 256; ++i)
                 if (((b[RandomBits[i] >> 3] >> RandomBits[i] % 8) & 1) != 0)
-                    byteEncrypt[i >> 3] |= (byte)(1 << (i % 8));
-            return byteEncrypt;
+                    byteDecrypt[i >> 3] |= (byte)(1 << (i % 8));
+            return byteDecrypt;
         }
     }
 
@@ -158,7 +158,7 @@ namespace WindowsFormsApp1
 
         public override byte[] DeCoder(byte[] b)
         {
-            byte[] byteEncrypt = new byte[b.Length];
+            byte[] byteDecrypt = new byte[b.Length];
             /*ПЕРЕШУФЛИРОВАНИЕ*/
             do
             {
@@ -172,8 +172,8 @@ namespace WindowsFormsApp1
             } while (IsNormalRandom());
             for (int i = 0; i < 256; ++i)
                 if (((b[RandomBits[i] >> 3] >> RandomBits[i] % 8) & 1) != 0)
-                    byteEncrypt[i >> 3] |= (byte)(1 << (i % 8));
-            return byteEncrypt;
+                    byteDecrypt[i >> 3] |= (byte)(1 << (i % 8));
+            return byteDecrypt;
         }
     }
 
